@@ -1,0 +1,126 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using ExcelX.ExcelLib;
+using ReflectionStudio.Core;
+ 
+using ReflectionStudio.Core.Events;
+using System.Data.OracleClient;
+
+namespace WPFExcelReport
+{
+    public class WGQITRACEReport : BaseReport
+    {
+        #region Variable declarations
+        private string strCompany = "ZENVAREL";
+        private string strExcelFile = "";
+        private string sheetName = "";
+
+        private string Standard = "WGQITRACE";
+
+        private string filePath = "C:\\intex.w\\Report\\ZENVAREL\\ZENVARELPlanningReport.xls";
+        #endregion
+
+
+        #region Construction and WriteExcelReport implement
+        /// <summary>
+        /// default Construction
+        /// </summary>
+        public WGQITRACEReport()
+        {
+            
+        }
+        public WGQITRACEReport(Dictionary<string, object> dicParamater)
+            : base(dicParamater)
+        {
+            this.strCompany = dicParamater["Company"].ToString().Trim();
+            this.strExcelFile = dicParamater["ExcelFile"].ToString().Trim();
+
+            this.strExcelFile = "ZENVAREL\\ZENVARELInventory.xls";
+             
+            this.columns.Add("WBEWDPART");
+            this.columns.Add("ARTICLE");
+            this.columns.Add("ORDERNO");
+            this.columns.Add("REMARK");
+        }
+
+
+
+
+        /// <summary>
+        /// Writes one worksheet row per record, starting at row xStart and column yStart, with the
+        /// columns in the order of the columns list. With xStart 3 and four columns, the first
+        /// record fills row 3, columns 1 to 4.
+        /// </summary>
+        public void FillInExcelData(ArrayList columns, DataSet setSoruce, int xStart = 2, int yStart = 1)
+        {
+
+            try
+            {
+                int x = xStart;
+                int y = yStart;
+
+                // If the dataset has no "WGQITRACE" table, table is null and the exception is only
+                // logged, which leaves the sheet unfilled.
+                DataTable table = setSoruce.Tables["WGQITRACE"];
+                foreach (DataRow row in table.Rows)
+                {
+                    y = yStart;
+                    foreach (string item in columns)
+                    {
+                        this.exAgent.SetCellValue(x, y, row[item].ToString(), false);
+
+                        y++;
+                    }
+
+                    x++;
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
+
+        }
+
+
+
+
+        /// <summary>
+        /// Export Excel File
+        /// </summary>
+        /// <param name="fileType">"DirectPrint","OpenExcel"</param>
+        public override void WriteExcelReport(string fileType)
+        {
+            string sheetNameOld = "";
+            string sheetName = "";
+            string GPARAM0 = "WGQITRACE";
+            // The template path is fixed here whatever was passed in as ExcelFile.
+            strExcelFile = "ZENVAREL\\ZENVARELInventory.xls";
+
+            string strFile = "C:\\intex.w\\Report\\" + strExcelFile;
+
+            this.exAgent.Open(strFile);
+            this.exAgent.Company = this.strCompany;
+            this.exAgent.strExcelFile = this.strExcelFile;
+            // The month and day are not padded, so 1 November and 11 January both give "20241111".
+            string strDate = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+
+            sheetNameOld = @"Warehouse\坯布质量追踪" + strDate + ".xls";
+            // The new sheet is named after the short time with the colons removed, for example
+            // "1405". Two exports within the same minute therefore get the same sheet name.
+            sheetName = DateTime.Now.ToShortTimeString().Replace(":", "");
+
+            exAgent.CreateNewSheet(sheetNameOld, GPARAM0, sheetName, "", "");
+             FillInExcelData(this.columns, this.dsSource, 3, 1);
+             base.WriteExcelReport(fileType);
+
+        }
+        #endregion
+
+
+    }
+}
