@@ -46,6 +46,8 @@ namespace WPFExcelReport
 
         private DataTable tableUI;
 
+        private DatePicker dateChooser;
+
         private string LASTINVDATE;
 
         #region Construction

@@ -106,8 +106,7 @@ namespace WPFExcelReport
             this.exAgent.Open(strFile);
             this.exAgent.Company = this.strCompany;
             this.exAgent.strExcelFile = this.strExcelFile;
-            // The month and day are not padded, so 1 November and 11 January both give "20241111".
-            string strDate = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+            string strDate = DateTime.Now.ToString("yyyyMMdd");
 
             sheetNameOld = @"Warehouse\坯布质量追踪" + strDate + ".xls";
             // The new sheet is named after the short time with the colons removed, for example
