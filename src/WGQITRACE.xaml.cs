@@ -272,7 +272,7 @@ namespace WPFExcelReport
 
                 m_rpt = new WGQITRACEReport(dicParamater);
                 // The report reads the grid's dataset directly, so an export before any query
-                // writes only the header template.
+                // finds no table and saves nothing.
                 m_rpt.dsSource = this.setUI;
                 m_rpt.PrintType = PrintType;
                 m_rpt.exAgent = m_DataX.exAgent;

@@ -93,6 +93,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
 
             #endregion
@@ -165,6 +166,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
 
             return dsMain;
@@ -183,8 +185,8 @@ namespace WPFExcelReport
             DataSet ds = new DataSet();
             try
             {
-                // Begin and Finish status events frame the query. If GetRawData throws, Finish is
-                // never raised, although GetRawData catches its own errors.
+                // Begin and Finish status events frame the query. GetRawData passes its errors
+                // on, so a failed query raises no Finish.
                 EventDispatcher.Instance.RaiseStatus("查询开始", StatusEventType.Begin);
 
                 ds = GetRawData(dwUI);

@@ -51,9 +51,9 @@ namespace WPFExcelReport
         /// <summary>
         /// Writes one worksheet row per record, starting at row xStart and column yStart, with the
         /// columns in the order of the columns list. With xStart 3 and four columns, the first
-        /// record fills row 3, columns 1 to 4.
+        /// record fills row 3, columns 1 to 4. Returns false when the data could not be written.
         /// </summary>
-        public void FillInExcelData(ArrayList columns, DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public bool FillInExcelData(ArrayList columns, DataSet setSoruce, int xStart = 2, int yStart = 1)
         {
 
             try
@@ -61,8 +61,8 @@ namespace WPFExcelReport
                 int x = xStart;
                 int y = yStart;
 
-                // If the dataset has no "WGQITRACE" table, table is null and the exception is only
-                // logged, which leaves the sheet unfilled.
+                // If the dataset has no "WGQITRACE" table, table is null and the exception is
+                // logged and false returned, so that no report is saved.
                 DataTable table = setSoruce.Tables["WGQITRACE"];
                 foreach (DataRow row in table.Rows)
                 {
@@ -76,12 +76,14 @@ namespace WPFExcelReport
 
                     x++;
                 }
+                return true;
 
 
             }
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                return false;
             }
 
         }
@@ -114,7 +116,11 @@ namespace WPFExcelReport
             sheetName = DateTime.Now.ToShortTimeString().Replace(":", "");
 
             exAgent.CreateNewSheet(sheetNameOld, GPARAM0, sheetName, "", "");
-             FillInExcelData(this.columns, this.dsSource, 3, 1);
+            if (!FillInExcelData(this.columns, this.dsSource, 3, 1))
+            {
+                this.exAgent.Close();
+                return;
+            }
              base.WriteExcelReport(fileType);
 
         }

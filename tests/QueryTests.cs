@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.OracleClient;
 using System.Diagnostics;
@@ -6,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Npgsql;
+using ReflectionStudio.Core.Events;
 using WPFExcelReport;
 using Xunit;
 
@@ -97,12 +99,15 @@ namespace WPFExcelReport.Tests
         }
 
         [Fact]
-        public void QueryLogsAndAnswersNoTablesWhenTheServiceCannotBeReached()
+        public void QueryLogsAndDoesNotFinishWhenTheServiceCannotBeReached()
         {
             string database = Environment.GetEnvironmentVariable("INTEX_DB");
             StringWriter log = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(log);
             Trace.Listeners.Add(listener);
+            List<StatusEventType> statuses = new List<StatusEventType>();
+            Action<string, StatusEventType> onStatus = (message, type) => statuses.Add(type);
+            EventDispatcher.Instance.StatusChanged += onStatus;
             try
             {
                 Environment.SetEnvironmentVariable("INTEX_DB", "Host=localhost;Port=1;Database=intex;Username=intex;Password=intex");
@@ -110,11 +115,13 @@ namespace WPFExcelReport.Tests
                 DataSet result = CreateData().BuildWBBST(CreateUI("20261201", "20261231"));
 
                 Assert.Empty(result.Tables);
+                Assert.DoesNotContain(StatusEventType.Finish, statuses);
                 listener.Flush();
                 Assert.Contains("GetRawData", log.ToString());
             }
             finally
             {
+                EventDispatcher.Instance.StatusChanged -= onStatus;
                 Trace.Listeners.Remove(listener);
                 Environment.SetEnvironmentVariable("INTEX_DB", database);
             }

@@ -122,14 +122,20 @@ namespace WPFExcelReport.Tests
         }
 
         [Fact]
-        public void ReportBeforeAnyQueryLogsAndSavesOnlyTheHeaders()
+        public void ReportBeforeAnyQueryLogsAndSavesNothing()
         {
+            string file = Path.Combine("Warehouse", "坯布质量追踪" + DateTime.Now.ToString("yyyyMMdd") + ".xls");
+            if (File.Exists(file))
+            {
+                File.Delete(file);
+            }
             StringWriter log = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(log);
             Trace.Listeners.Add(listener);
+            ExcelAgent agent;
             try
             {
-                Export("JustExcel", new DataSet());
+                agent = Export("JustExcel", new DataSet());
                 listener.Flush();
             }
             finally
@@ -138,7 +144,8 @@ namespace WPFExcelReport.Tests
             }
 
             Assert.Contains("FillInExcelData", log.ToString());
-            Assert.Equal(1, ReadNewSheet().LastRowNum);
+            Assert.False(File.Exists(file));
+            Assert.Empty(agent._app.Workbooks);
         }
     }
 }
