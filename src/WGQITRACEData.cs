@@ -30,9 +30,9 @@ namespace WPFExcelReport
         /// <summary>
         /// RawData
         /// </summary>
-        /// <param name="dwABPOS"></param>
+        /// <param name="dwUI"></param>
         /// <returns></returns>
-        public DataSet GetRawData(DataRow dwABPOS)
+        public DataSet GetRawData(DataRow dwUI)
         {
             DataSet dsMain = new DataSet();
             DataSet ds = new DataSet();
@@ -41,8 +41,8 @@ namespace WPFExcelReport
             DataTable tbl = null;
 
             #region Get Data
-            string WBSRTDATE = dwABPOS["WBSRTDATE"].ToString().Trim();
-            string WBENTDATE = dwABPOS["WBENTDATE"].ToString().Trim();
+            string WBSRTDATE = dwUI["WBSRTDATE"].ToString().Trim();
+            string WBENTDATE = dwUI["WBENTDATE"].ToString().Trim();
 
             try
             {
@@ -106,9 +106,9 @@ namespace WPFExcelReport
 
         /// <summary>
         /// Fetches the defect texts for one piece and writes the joined remark into
-        /// dwABPOS["REMARK"]. If no text rows are found, the remark keeps its previous value.
+        /// dwPiece["REMARK"]. If no text rows are found, the remark keeps its previous value.
         /// </summary>
-        public DataSet GetREMARK(DataRow dwABPOS)
+        public DataSet GetREMARK(DataRow dwPiece)
         {
             DataSet dsMain = new DataSet();
             DataSet dsTemp = new DataSet();
@@ -133,7 +133,7 @@ namespace WPFExcelReport
 
                 OracleCommand orlCommand = OracleDB.CreateCommand();
                 orlCommand.CommandText = vsql;
-                orlCommand.Parameters.Add("WBEWDPART", OracleType.NVarChar).Value = dwABPOS["WBEWDPART"].ToString();
+                orlCommand.Parameters.Add("WBEWDPART", OracleType.NVarChar).Value = dwPiece["WBEWDPART"].ToString();
 
                 dsTemp = Connect2Proxy(orlCommand);
                 string unicode;
@@ -154,7 +154,7 @@ namespace WPFExcelReport
                         dw[unicode] = strs;
 
                         // If several rows came back, the last decoded remark wins.
-                        dwABPOS["REMARK"] = strs;
+                        dwPiece["REMARK"] = strs;
                 
                     }
               }
