@@ -36,8 +36,6 @@ namespace WPFExcelReport
         {
             DataSet dsMain = new DataSet();
             DataSet ds = new DataSet();
-            DataSet dsTemp = new DataSet();
-            DataSet dsTemp1 = new DataSet();
             DataTable tbl = null;
 
             #region Get Data
@@ -136,22 +134,19 @@ namespace WPFExcelReport
                 orlCommand.Parameters.Add("WBEWDPART", OracleType.NVarChar).Value = dwPiece["WBEWDPART"].ToString();
 
                 dsTemp = Connect2Proxy(orlCommand);
-                string unicode;
                 if (dsTemp.Tables.Count > 0)
                 {
                     tbl = dsTemp.Tables[0];
                     byte[] buff;
                     string strs;
-                    unicode="";
                     foreach (DataRow dw in tbl.Rows)
                     {
-                        unicode = "REMARK";
                         // The driver returns the GB2312 bytes as Latin-1 characters. Encoding back
                         // to ISO-8859-1 recovers the raw bytes one-to-one, so they can be decoded
                         // as GB2312.
-                        buff = Encoding.GetEncoding("ISO-8859-1").GetBytes(dw[unicode].ToString().Trim());
+                        buff = Encoding.GetEncoding("ISO-8859-1").GetBytes(dw["REMARK"].ToString().Trim());
                         strs = Encoding.GetEncoding("gb2312").GetString(buff);
-                        dw[unicode] = strs;
+                        dw["REMARK"] = strs;
 
                         // If several rows came back, the last decoded remark wins.
                         dwPiece["REMARK"] = strs;
@@ -180,7 +175,6 @@ namespace WPFExcelReport
         /// <returns></returns>
         public DataSet BuildWBBST(DataRow dwUI)
         {
-            string STATUS = "查询完成";
             DataSet dsMain = new DataSet();
             DataSet ds = new DataSet();
             try
