@@ -11,7 +11,6 @@ using ReflectionStudio.Components.UserControls;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Core.Database;
 using ReflectionStudio.Core.Helpers;
-using System.Diagnostics;
  
 using System.Data.OracleClient;
 using ExcelX.ExcelLib;
@@ -132,18 +131,18 @@ namespace WPFExcelReport
                 setUI.AcceptChanges();
                 #endregion
 
-                string BWCRQ_0 = txtBYEAR.Text.ToString();
-                string BWCRQ_1 = m_Data.Right("00" + txtBMONTH.Text.ToString(), 2);
-                string BWCRQ_2 = m_Data.Right("00" + txtBDAY.Text.ToString(), 2);
-                string BWCRQ_3 = txtEYEAR.Text.ToString();
-                string BWCRQ_4 = m_Data.Right("00" + txtEMONTH.Text.ToString(), 2);
-                string BWCRQ_5 = m_Data.Right("00" + txtEDAY.Text.ToString(), 2);
+                string BYEAR = txtBYEAR.Text;
+                string BMONTH = m_Data.Right("00" + txtBMONTH.Text, 2);
+                string BDAY = m_Data.Right("00" + txtBDAY.Text, 2);
+                string EYEAR = txtEYEAR.Text;
+                string EMONTH = m_Data.Right("00" + txtEMONTH.Text, 2);
+                string EDAY = m_Data.Right("00" + txtEDAY.Text, 2);
 
                 // Each part is padded to two digits, so year 2024, month "3", day "7" gives
                 // "20240307". The range is compared as text, so unpadded parts would sort wrongly
                 // against the booking dates.
-                string WBSRTDATE = BWCRQ_0 + m_Data.Right("00" + BWCRQ_1, 2) + m_Data.Right("00" + BWCRQ_2.ToString(), 2) ;
-                string WBENTDATE = BWCRQ_3 + m_Data.Right("00" + BWCRQ_4, 2) + m_Data.Right("00" + BWCRQ_5.ToString(), 2);
+                string WBSRTDATE = BYEAR + BMONTH + BDAY;
+                string WBENTDATE = EYEAR + EMONTH + EDAY;
 
 
                 // dwUI is created in Window_Loaded. If Query runs before Loaded has fired, this
@@ -159,7 +158,7 @@ namespace WPFExcelReport
                     setUI.Merge(setResult);
                     // The grid binds to the merged "WGQITRACE" table. That table exists only when
                     // the query returned a table that GetRawData renamed.
-                    MasterDg.DataContext = ((DataSet)setUI).Tables["WGQITRACE"];
+                    MasterDg.DataContext = setUI.Tables["WGQITRACE"];
     
                 }
                
@@ -259,7 +258,6 @@ namespace WPFExcelReport
         /// </summary>
         public void GenerateReport(string PrintType)
         {
-            Process[] processes = Process.GetProcessesByName("EXCEL");
             using (LongOperation op = new LongOperation(this, "读取符合条件的记录"))
             {
 
