@@ -53,7 +53,7 @@ namespace WPFExcelReport
         /// columns in the order of the columns list. With xStart 3 and four columns, the first
         /// record fills row 3, columns 1 to 4. Returns false when the data could not be written.
         /// </summary>
-        public bool FillInExcelData(ArrayList columns, DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public bool FillInExcelData(ArrayList columns, DataSet setSource, int xStart = 2, int yStart = 1)
         {
 
             try
@@ -63,7 +63,7 @@ namespace WPFExcelReport
 
                 // If the dataset has no "WGQITRACE" table, table is null and the exception is
                 // logged and false returned, so that no report is saved.
-                DataTable table = setSoruce.Tables["WGQITRACE"];
+                DataTable table = setSource.Tables["WGQITRACE"];
                 foreach (DataRow row in table.Rows)
                 {
                     y = yStart;
@@ -97,9 +97,9 @@ namespace WPFExcelReport
         /// <param name="fileType">"DirectPrint","OpenExcel"</param>
         public override void WriteExcelReport(string fileType)
         {
-            string sheetNameOld = "";
+            string fileName = "";
             string sheetName = "";
-            string GPARAM0 = "WGQITRACE";
+            string templateSheet = "WGQITRACE";
             // The template path is fixed here whatever was passed in as ExcelFile.
             strExcelFile = "ZENVAREL\\ZENVARELInventory.xls";
 
@@ -110,12 +110,12 @@ namespace WPFExcelReport
             this.exAgent.strExcelFile = this.strExcelFile;
             string strDate = DateTime.Now.ToString("yyyyMMdd");
 
-            sheetNameOld = @"Warehouse\坯布质量追踪" + strDate + ".xls";
+            fileName = @"Warehouse\坯布质量追踪" + strDate + ".xls";
             // The new sheet is named after the short time with the colons removed, for example
             // "1405". Two exports within the same minute therefore get the same sheet name.
             sheetName = DateTime.Now.ToShortTimeString().Replace(":", "");
 
-            exAgent.CreateNewSheet(sheetNameOld, GPARAM0, sheetName, "", "");
+            exAgent.CreateNewSheet(fileName, templateSheet, sheetName, "", "");
             if (!FillInExcelData(this.columns, this.dsSource, 3, 1))
             {
                 this.exAgent.Close();
